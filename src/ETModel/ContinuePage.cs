@@ -3,6 +3,15 @@ using UnityEngine.UI;
 
 namespace ETModel
 {
+	[ObjectSystem]
+	public class ContinuePageAwakeSystem : AwakeSystem<ContinuePage>
+	{
+		public override void Awake(ContinuePage self)
+		{
+			self.Awake();
+		}
+	}
+
 	/// <summary>
 	/// Popup shown after a death or a finished mission level; the owner wires OnYes and OnNo and
 	/// fills in the texts before calling Show.

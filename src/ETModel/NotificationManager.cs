@@ -76,6 +76,10 @@ namespace ETModel
         public string ContentType;
         public object Content;
     }
+    public interface INotificationListener
+    {
+        void Handle(NotificationData data);
+    }
     /// <summary>
     /// The values are the registry keys; Regist and Notify must use the same string.
     /// </summary>

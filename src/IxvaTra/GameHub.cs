@@ -67,20 +67,20 @@ namespace IxvaTra
 				ETModel.AudioManager.PlaySound("SE_Button");
 				this.PageMenu.Show();
 				ETModel.GameData.IsRunning = false;
-				ETModel.NotificationManager.Notify(ETModel.NotificationType.NotificationType_Game_Pause);
+				ETModel.NotificationManager.Notify(ETModel.NotificationType.Game_Pause);
 			};
 			this.PageMenu = ETModel.Game.Scene.AddComponent<ETModel.MenuPage>();
 			this.PageMenu.OnPlay += () => {
 				ETModel.AudioManager.PlaySound("SE_Button");
 				this.PageMenu.Hide();
 				ETModel.GameData.IsRunning = true;
-				ETModel.NotificationManager.Notify(ETModel.NotificationType.NotificationType_Game_Resume);
+				ETModel.NotificationManager.Notify(ETModel.NotificationType.Game_Resume);
 			};
 			this.PageMenu.OnLobby += () => {
 				ETModel.AudioManager.PlaySound("SE_Button");
 				this.PageMenu.Hide();
 				this.PageMenu.Hide();
-				ETModel.NotificationManager.Notify(ETModel.NotificationType.NotificationType_Game_Stop);
+				ETModel.NotificationManager.Notify(ETModel.NotificationType.Game_Stop);
 			};
 
 			this.PageContinue = ETModel.Game.Scene.AddComponent<ETModel.ContinuePage>();
@@ -121,14 +121,14 @@ namespace IxvaTra
 				this.PageContinue.Show();
 			};
 
-			ETModel.NotificationManager.Regist(ETModel.NotificationType.NotificationType_Game_Start, this);
-			ETModel.NotificationManager.Regist(ETModel.NotificationType.NotificationType_Game_Stop, this);
+			ETModel.NotificationManager.Regist(ETModel.NotificationType.Game_Start, this);
+			ETModel.NotificationManager.Regist(ETModel.NotificationType.Game_Stop, this);
 		}
 
 		public void Destroy()
 		{
-			ETModel.NotificationManager.UnRegist(ETModel.NotificationType.NotificationType_Game_Start, this);
-			ETModel.NotificationManager.UnRegist(ETModel.NotificationType.NotificationType_Game_Stop, this);
+			ETModel.NotificationManager.UnRegist(ETModel.NotificationType.Game_Start, this);
+			ETModel.NotificationManager.UnRegist(ETModel.NotificationType.Game_Stop, this);
 		}
 
 		public void Update()
@@ -162,7 +162,7 @@ namespace IxvaTra
 		//和NotificationManager的通知进行关联
 		public void Handle(ETModel.NotificationData data)
 		{
-			if(ETModel.NotificationType.NotificationType_Game_Start == data.Type)
+			if(ETModel.NotificationType.Game_Start == data.Type)
 			{
 				// A new run resets the one-ad-or-gold revive allowance tracked by HasReborn.
 				HasReborn = false;
@@ -171,7 +171,7 @@ namespace IxvaTra
 					AdsManager.PlayBanner (BannerPosition.Bottom);
 				}
 			}
-			else if(ETModel.NotificationType.NotificationType_Game_Stop == data.Type)
+			else if(ETModel.NotificationType.Game_Stop == data.Type)
 			{
 				if (ETModel.Main.Get().Config.Ads) {
 					AdsManager.StopBanner ();
@@ -186,7 +186,7 @@ namespace IxvaTra
 			this.PageMain.Show();
 			this.PageMenu.Hide();
 			this.PageContinue.Hide();
-			ETModel.NotificationManager.Notify(ETModel.NotificationType.NotificationType_Game_Start);
+			ETModel.NotificationManager.Notify(ETModel.NotificationType.Game_Start);
 		}
 
 		//隐藏主页面并停止游戏
@@ -262,13 +262,13 @@ namespace IxvaTra
 				if (go.ToString ().Contains ("Atlas_1_05_001")) {
 					ETModel.PlayerProxy.GetModel (Self).Gold++;
 					ETModel.PlayerModelHelper.Save (ETModel.PlayerProxy.GetModel (Self));
-					ETModel.NotificationManager.Notify (ETModel.NotificationType.NotificationType_Player_Change_Gold);
+					ETModel.NotificationManager.Notify (ETModel.NotificationType.Player_Change_Gold);
 
 				} else {
 					ETModel.PlayerProxy.GetModel (Self).Score += 5;
 					// HighestScore tracks the current score, not a maximum across runs.
 					HighestScore = ETModel.PlayerProxy.GetModel (Self).Score;
-					ETModel.NotificationManager.Notify (ETModel.NotificationType.NotificationType_Player_Change_Score);
+					ETModel.NotificationManager.Notify (ETModel.NotificationType.Player_Change_Score);
 				}
 				Util.Unity.GameObjectHelper.Destroy(go, 0f);
 			}
@@ -430,7 +430,7 @@ namespace IxvaTra
 			ETModel.PlayerProxy.GetTracker (Self).Reset ();
 			ETModel.PlayerProxy.GetModel (Self).Score = LastScore;
 
-			ETModel.NotificationManager.Notify (ETModel.NotificationType.NotificationType_Game_Continue);
+			ETModel.NotificationManager.Notify (ETModel.NotificationType.Game_Continue);
 		}
 
 		/// <summary>
@@ -452,7 +452,7 @@ namespace IxvaTra
 			CurrentLevel = 0;
 			_LevelSensor.Stop ();
 			ETModel.PlayerProxy.GetTracker(Self).Reset ();
-			ETModel.NotificationManager.Notify(ETModel.NotificationType.NotificationType_Game_Stop);
+			ETModel.NotificationManager.Notify(ETModel.NotificationType.Game_Stop);
 		}
 
 		/// <summary>

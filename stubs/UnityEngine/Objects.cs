@@ -21,7 +21,7 @@ namespace UnityEngine
         // A destroyed object equals null, as the scripts' `x == null` checks expect.
         public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public override bool Equals(object other) => other is Object o ? this == o : other is null && IsNull(this);
+        public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => base.GetHashCode();
 
         public static GameObject Instantiate(GameObject original, Transform parent)
@@ -126,9 +126,10 @@ namespace UnityEngine
         }
 
         /// <summary>A MonoBehaviour added to an object active in the hierarchy gets Awake at once.</summary>
-        public T AddComponent<T>() where T : Component, new()
+        public T AddComponent<T>() where T : Component
         {
-            var component = new T { gameObject = this };
+            var component = (T)Activator.CreateInstance(typeof(T), true);
+            component.gameObject = this;
             components.Add(component);
             if (component is MonoBehaviour behaviour && activeInHierarchy)
             {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-namespace IxvaTra
+namespace Util.Unity
 {
     public static class CoroutineHelper
     {

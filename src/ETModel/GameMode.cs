@@ -1,0 +1,10 @@
+namespace ETModel
+{
+    //游戏模式
+    public enum GameMode
+    {
+        Normal,
+        Challenge,
+        Mission,
+    }
+}
