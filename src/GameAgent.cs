@@ -92,5 +92,6 @@ public sealed class GameAgent
     /// <param name="kvps">参数</param>
     public static void Track(string eventName, params GameAgentData[] kvps)
     {
+        Event(eventName, kvps);
     }
 }

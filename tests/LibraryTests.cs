@@ -333,3 +333,28 @@ public class ProfileTests
         Assert.Equal((0L, 0L, null), (fresh.Gold, fresh.HighestScore_Challenge, fresh.Name));
     }
 }
+
+public class AnalyticsTests
+{
+    [Fact]
+    public void GameAgentSendsEachCall()
+    {
+        var logged = new List<string>();
+        Action<string, string, LogType> log = (condition, stack, type) => logged.Add(condition);
+        GameAgent.Init(false);
+        UnityEngine.Application.logMessageReceived += log;
+        GameAgent.Init(true);
+        GameAgent.SignIn("u1", "guest");
+        GameAgent.SignOff();
+        GameAgent.Event("open");
+        GameAgent.Event("level", new GameAgentData { Key = "n", Value = "2" }, new GameAgentData { Key = "n", Value = "3" });
+        GameAgent.Event("gold", 5, new GameAgentData { Key = "from", Value = "coin" });
+        GameAgent.Track("tap", new GameAgentData { Key = "x", Value = "1" });
+        UnityEngine.Application.logMessageReceived -= log;
+        Assert.Equal(new[]
+        {
+            "Umeng SetLogEnabled True", "Umeng ProfileSignIn u1 guest", "Umeng ProfileSignOff", "Umeng Event open",
+            "Umeng Event level n=3", "Umeng Event gold from=coin value=5", "Umeng Event tap x=1",
+        }, logged);
+    }
+}

@@ -140,16 +140,14 @@ namespace ETModel
 				{
 					if (SelectLevel <= TotalLevel)
 					{
-						// num decides only whether anything is spawned; when it is positive,
-						// BaseNums groups are always added, so CurrentNums can go past TotalNums.
+						// num is the groups still owed, at most BaseNums.
 						int num = Mathf.Min(TotalNums - CurrentNums, BaseNums);
 						if (num > 0) {
-							for (int i = 0; i < BaseNums; ++i) {
+							for (int i = 0; i < num; ++i) {
 								GameObject newGo = null;
 
-								// Random.Range with int arguments excludes its upper bound, so the
-								// last prototype is never chosen.
-								int random = UnityEngine.Random.Range (0, AllGroupProto.Count - 1);
+								// Random.Range with int arguments excludes its upper bound.
+								int random = UnityEngine.Random.Range (0, AllGroupProto.Count);
 								if (SelectLevel < AllGroupProto.Count) {
 									newGo = AllGroupProto [SelectLevel % AllGroupProto.Count];
 								} else {
@@ -171,7 +169,7 @@ namespace ETModel
 				{
 					for (int i = 0; i < BaseNums; ++i)
 					{
-						int random = UnityEngine.Random.Range(0, AllGroupProto.Count - 1);
+						int random = UnityEngine.Random.Range(0, AllGroupProto.Count);
 						spwanObjs.Add(AllGroupProto[random]);
 					}
 				}

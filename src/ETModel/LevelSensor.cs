@@ -42,11 +42,8 @@ namespace ETModel
 		public void Start()
 		{
 			isFinished = false;
-			// The coroutine object is created once and then run again on each Start.
-			if(Coroutine_CheckIfFinish == null)
-			{
-				Coroutine_CheckIfFinish = CoroutineHelper.Get(DoCheckIfFinish(), null, true, true);
-			}
+			// A new coroutine each time, as Stop's Cancel destroys the old one at the end of the frame.
+			Coroutine_CheckIfFinish = CoroutineHelper.Get(DoCheckIfFinish(), null, true, true);
 			Coroutine_CheckIfFinish.Run();
 		}
 

@@ -44,12 +44,9 @@ namespace ETModel
 
         public void Start()
         {
-            if(Coroutine_CheckIfDead == null)
-            {
-                // The coroutine is made once and reused; because Cancel may destroy its object, a
-                // Start after Stop can act on a destroyed component.
-                Coroutine_CheckIfDead = Util.Unity.CoroutineHelper.Get(DoCheckIfDead());
-            }
+            // A new coroutine each time: Stop's Cancel destroys the old one's object at the end of
+            // the frame, so a Start after Stop in the same frame must not reuse it.
+            Coroutine_CheckIfDead = Util.Unity.CoroutineHelper.Get(DoCheckIfDead());
             Coroutine_CheckIfDead.Run();
         }
 

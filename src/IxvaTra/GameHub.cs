@@ -118,6 +118,21 @@ namespace IxvaTra
 			this._LevelSensor = ETModel.Game.Scene.AddComponent<ETModel.LevelSensor>();
 			_LevelSensor.OnFinish += () => {
 				ETModel.Log.Debug("Level Finish!");
+				LastScore = ETModel.PlayerProxy.GetModel (Self).Score;
+				PageContinue.Title = "过  关";
+				PageContinue.Text = "\n进入下一关?";
+				PageContinue.Yesable = true;
+				PageContinue.Noable = true;
+				PageContinue.OnYes = () => {
+					ETModel.AudioManager.PlaySound("SE_Button");
+					PageContinue.Hide ();
+					OnYes ();
+				};
+				PageContinue.OnNo = () => {
+					ETModel.AudioManager.PlaySound("SE_Button");
+					PageContinue.Hide ();
+					OnNo ();
+				};
 				this.PageContinue.Show();
 			};
 
@@ -440,10 +455,10 @@ namespace IxvaTra
 		{
 			if (ETModel.GameData.Mode == ETModel.GameMode.Normal || ETModel.GameData.Mode == ETModel.GameMode.Challenge) {
 				if (ETModel.GameData.Mode == ETModel.GameMode.Normal) {
-					ETModel.PlayerProxy.GetModel (Self).HighestScore_Normal = HighestScore;
+					ETModel.PlayerProxy.GetModel (Self).HighestScore_Normal = Math.Max (ETModel.PlayerProxy.GetModel (Self).HighestScore_Normal, HighestScore);
 				}
 				if (ETModel.GameData.Mode == ETModel.GameMode.Challenge) {
-					ETModel.PlayerProxy.GetModel (Self).HighestScore_Challenge = HighestScore;
+					ETModel.PlayerProxy.GetModel (Self).HighestScore_Challenge = Math.Max (ETModel.PlayerProxy.GetModel (Self).HighestScore_Challenge, HighestScore);
 				}
 				ETModel.PlayerModelHelper.Save (ETModel.PlayerProxy.GetModel (Self));
 				HighestScore = 0;
