@@ -191,7 +191,6 @@ namespace UnityEngine
         public Transform transform => collider?.transform;
         public BoxCollider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public static class Physics2D
@@ -215,7 +214,7 @@ namespace UnityEngine
                 if (t.HasValue && t.Value <= distance && t.Value < bestT)
                 {
                     bestT = t.Value;
-                    best = new RaycastHit2D { collider = box, distance = t.Value, point = new Vector2(origin.x + d.x * t.Value, origin.y + d.y * t.Value) };
+                    best = new RaycastHit2D { collider = box, point = new Vector2(origin.x + d.x * t.Value, origin.y + d.y * t.Value) };
                 }
             }
             return best;
