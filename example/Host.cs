@@ -34,6 +34,9 @@ public static class Host
         }
     }
 
+    /// <summary>The direct children, in order.</summary>
+    public static IEnumerable<Transform> Children(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild);
+
     /// <summary>The active objects at this path from a root, in hierarchy order.</summary>
     public static IEnumerable<GameObject> FindAll(string path)
     {
@@ -41,7 +44,7 @@ public static class Host
         IEnumerable<Transform> found = new[] { GameObject.Find(parts[0])?.transform }.Where(t => t != null);
         foreach (var part in parts.Skip(1))
         {
-            found = found.SelectMany(t => Enumerable.Range(0, t.childCount).Select(t.GetChild)).Where(c => c.name == part && c.gameObject.activeSelf);
+            found = found.SelectMany(Children).Where(c => c.name == part && c.gameObject.activeSelf);
         }
         return found.Select(t => t.gameObject);
     }
@@ -147,5 +150,5 @@ public static class Host
     }
 
     static IEnumerable<GameObject> All(GameObject go) =>
-        new[] { go }.Concat(Enumerable.Range(0, go.transform.childCount).Select(go.transform.GetChild).Where(c => c.gameObject.activeSelf).SelectMany(c => All(c.gameObject)));
+        new[] { go }.Concat(Children(go.transform).Where(c => c.gameObject.activeSelf).SelectMany(c => All(c.gameObject)));
 }

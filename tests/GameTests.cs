@@ -82,11 +82,10 @@ public class GameTests : IDisposable
 
     static List<Transform> Groups()
     {
-        var root = GameObject.Find("GameRoot").transform;
-        return Enumerable.Range(0, root.childCount).Select(root.GetChild).Where(t => t.name.EndsWith("(Clone)")).ToList();
+        return Host.Children(GameObject.Find("GameRoot").transform).Where(t => t.name.EndsWith("(Clone)")).ToList();
     }
 
-    static List<Transform> Blocks() => Groups().SelectMany(g => Enumerable.Range(0, g.childCount).Select(g.GetChild)).ToList();
+    static List<Transform> Blocks() => Groups().SelectMany(Host.Children).ToList();
 
     [Fact]
     public void StartReadsTheConfigLoadsTheProfileAndShowsTheLobby()
