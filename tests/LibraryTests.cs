@@ -112,11 +112,12 @@ public class MathfsTests
     {
         Assert.Equal(0b0101_1111, BitOption.BitCombine(0b0100_0100, 0b0001_1111));
         Assert.Equal(0b0100_0000, BitOption.BitSpilit(0b0100_0100, 0b0000_0100));
-        Assert.Equal(0b0110, BitOption.BitSpilit(0b0100, 0b0010));
+        Assert.Equal(0b0100, BitOption.BitSpilit(0b0100, 0b0010));
         Assert.True(BitOption.BitContain(0b0100_0100, 0b0000_0100));
         Assert.False(BitOption.BitContain(0b0100_0100, 0b0000_0010));
         Assert.Equal(-1, BitOption.BitGetValue(0b0110_1100, 2));
-        Assert.Equal(0b0110_1100, BitOption.BitGetValue(0b0110_1100, 0));
+        Assert.Equal(1, BitOption.BitGetValue(0b0110_1101, 0));
+        Assert.Equal(0, BitOption.BitGetValue(0b0110_1101, 1));
     }
 
     [Fact]

@@ -44,7 +44,7 @@ namespace Util.IO
             // File.Copy does not create it, and an existing target is overwritten.
             if (System.IO.File.Exists(fromFile))
             {
-                string directoryName = Path.GetDirectoryName(toFile);
+                string directoryName = Path.GetDirectoryName(Path.GetFullPath(toFile));
                 if (!System.IO.Directory.Exists(directoryName))
                 {
                     System.IO.Directory.CreateDirectory(directoryName);
@@ -147,7 +147,7 @@ namespace Util.IO
         {
             if (System.IO.File.Exists(fromFile))
             {
-                string directoryName = Path.GetDirectoryName(toFile);
+                string directoryName = Path.GetDirectoryName(Path.GetFullPath(toFile));
                 System.IO.Directory.CreateDirectory(directoryName);
                 // Copy then delete instead of File.Move, so an existing target is replaced.
                 System.IO.File.Copy(fromFile, toFile, true);

@@ -34,7 +34,7 @@ namespace Util.IO
             {
                 // FileMode.Open throws if the file does not exist. The result is 32 lowercase hex
                 // characters, two for each of the 16 hash bytes.
-                var file = new FileStream(input, FileMode.Open);
+                var file = new FileStream(input, FileMode.Open, FileAccess.Read);
 
                 MD5 md5 = new MD5CryptoServiceProvider();
                 var retVal = md5.ComputeHash(file);

@@ -22,9 +22,8 @@ namespace Util.Mathfs
         /// <param name="m">要按位分割的数据项</param>
         public static int BitSpilit(int s, int m)
         {
-            // XOR toggles bits: a bit of m already set in s is cleared, but one not set is turned
-            // on; e.g. 0100 ^ 0010 gives 0110.
-            return s ^ m;
+            // Clears every bit of m in s; a bit of m not set in s stays cleared.
+            return s & ~m;
         }
 
         /// <summary>
@@ -52,8 +51,8 @@ namespace Util.Mathfs
                 return -1;
             }
 
-            var val = input << -index;
-            val >>= 0; // 右移动
+            var val = input >> index; // 右移动
+            val &= 1;
 
             return val;
         }
