@@ -128,9 +128,9 @@ public static class Host
             {
                 text.AppendLine($"  {label}: {txt.text}");
             }
-            for (int i = 0; i < t.childCount; i++)
+            foreach (var child in Children(t))
             {
-                Walk(t.GetChild(i), path + "/" + t.GetChild(i).name);
+                Walk(child, path + "/" + child.name);
             }
         }
         text.AppendLine("UI:");
