@@ -4,7 +4,7 @@ using System;
 namespace ETModel
 {
     [ObjectSystem]
-    public class TimerSensorAwakeSystem : AwakeSystem<PlayerTimer>
+    public class PlayerTimerAwakeSystem : AwakeSystem<PlayerTimer>
     {
         public override void Awake(PlayerTimer self)
         {
@@ -13,7 +13,7 @@ namespace ETModel
     }
 
     [ObjectSystem]
-    public class TimerSensorDestroySystem : DestroySystem<PlayerTimer>
+    public class PlayerTimerDestroySystem : DestroySystem<PlayerTimer>
     {
         public override void Destroy(PlayerTimer self)
         {
@@ -22,7 +22,7 @@ namespace ETModel
     }
 
     [ObjectSystem]
-    public class TimerSensorUpdateSystem : UpdateSystem<PlayerTimer>
+    public class PlayerTimerUpdateSystem : UpdateSystem<PlayerTimer>
     {
         public override void Update(PlayerTimer self)
         {

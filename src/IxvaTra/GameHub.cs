@@ -22,7 +22,7 @@ namespace IxvaTra
 	}
 
 	[ETModel.ObjectSystem]
-	public class GameHubUpdateySystem: ETModel.UpdateSystem<GameHub>
+	public class GameHubUpdateSystem: ETModel.UpdateSystem<GameHub>
 	{
 
 		public override void Update(GameHub self)
