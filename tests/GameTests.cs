@@ -353,7 +353,7 @@ public class GameTests : IDisposable
             builder.SetLevel(level);
             while (!builder.HasEnd())
             {
-                builder.Spwan();
+                builder.Spawn();
             }
             Engine.Step(Host.Frame);
             Assert.Equal(length, Groups().Count);

@@ -131,11 +131,11 @@ namespace ETModel
 		}
 
 		//每次刷新三个节点，如果是任务模式，则按照关卡设置刷
-		public void Spwan()
+		public void Spawn()
 		{
 			if (null != AllGroupProto && AllGroupProto.Count > 0)
 			{
-				var spwanObjs = new List<GameObject>();
+				var spawnObjs = new List<GameObject>();
 				if (Mode == GameMode.Mission)
 				{
 					if (SelectLevel <= TotalLevel)
@@ -154,7 +154,7 @@ namespace ETModel
 									newGo = AllGroupProto[random];
 								}
 
-								spwanObjs.Add(newGo);
+								spawnObjs.Add(newGo);
 							}
 						}
 							
@@ -170,18 +170,18 @@ namespace ETModel
 					for (int i = 0; i < BaseNums; ++i)
 					{
 						int random = UnityEngine.Random.Range(0, AllGroupProto.Count);
-						spwanObjs.Add(AllGroupProto[random]);
+						spawnObjs.Add(AllGroupProto[random]);
 					}
 				}
 
-				if (spwanObjs.Count > 0)
+				if (spawnObjs.Count > 0)
 				{
-					for (int i = 0; i < spwanObjs.Count; i++)
+					for (int i = 0; i < spawnObjs.Count; i++)
 					{
-						Build(spwanObjs[i]);
+						Build(spawnObjs[i]);
 					}
 
-					CurrentNums += spwanObjs.Count;
+					CurrentNums += spawnObjs.Count;
 				}
 			}
 		}

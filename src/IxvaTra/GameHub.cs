@@ -170,7 +170,7 @@ namespace IxvaTra
 					return;
 				}
 				//刷新偶数关卡
-				Builder.Spwan();
+				Builder.Spawn();
 			}
 		}
 
@@ -224,7 +224,7 @@ namespace IxvaTra
 			//构建关卡场景
 			Builder.SetMode(ETModel.GameData.Mode);
 			Builder.SetLevel(CurrentLevel);
-			Builder.Spwan();
+			Builder.Spawn();
 
 			//攻击机开始
 			ETModel.PlayerProxy.GetModel(Self).LocalPosition = StartPoint.localPosition;
@@ -349,9 +349,9 @@ namespace IxvaTra
 				}
 			} else {
 				long cost = GetCost ();
-				// Without ads, IsRebornale also requires a ready long video, so Yes can be
+				// Without ads, IsRebornable also requires a ready long video, so Yes can be
 				// disabled here even when the player has enough gold.
-				bool rebornable = IsRebornale ();
+				bool rebornable = IsRebornable ();
 				PageContinue.Text = string.Format ("\n花费{0}金币立即复活?", cost);
 				PageContinue.SetValue (cost);
 				PageContinue.AdsMode(false);
@@ -478,7 +478,7 @@ namespace IxvaTra
 			return (ETModel.GameData.RebornNumWithGold + 1) * 10;
 		}
 
-		private bool IsRebornale()
+		private bool IsRebornable()
 		{
 			bool adsIsReady = AdsManager.LongVideoHasReady ();
 			bool rebornable = (ETModel.PlayerProxy.GetModel (Self).Gold >= GetCost ());
