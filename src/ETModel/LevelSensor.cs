@@ -71,11 +71,11 @@ namespace ETModel
 			return target;
 		}
 
-		public bool CheckIfDead()
+		public bool CheckIfFinish()
 		{
 			if(TryDetect() != null)
 			{
-				return true; //dead
+				return true; //finished
 			}
 			return false;
 		}
@@ -86,7 +86,7 @@ namespace ETModel
 			// The first check happens after the first one-second wait, never right at Start.
 			do{
 				yield return new WaitForSeconds(1f);
-			}while(!CheckIfDead());
+			}while(!CheckIfFinish());
 
 			isFinished = true;
 
