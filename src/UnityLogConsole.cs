@@ -59,25 +59,25 @@ public class UnityLogConsole : MonoBehaviour
         {
             // GUI.skin is shared by all IMGUI drawing, so the scrollbar sizes are saved, doubled
             // for this scroll view only, and restored right after it.
-            var StrCache0 = GUI.skin.horizontalScrollbar.fixedHeight;
-            var StrCache1 = GUI.skin.horizontalScrollbarThumb.fixedHeight;
-            var StrCache2 = GUI.skin.verticalScrollbar.fixedWidth;
-            var StrCache3 = GUI.skin.verticalScrollbarThumb.fixedWidth;
+            var hBarHeight = GUI.skin.horizontalScrollbar.fixedHeight;
+            var hThumbHeight = GUI.skin.horizontalScrollbarThumb.fixedHeight;
+            var vBarWidth = GUI.skin.verticalScrollbar.fixedWidth;
+            var vThumbWidth = GUI.skin.verticalScrollbarThumb.fixedWidth;
 
             var fixedFactor = 2;
-            GUI.skin.horizontalScrollbar.fixedHeight = StrCache0 * fixedFactor;
-            GUI.skin.horizontalScrollbarThumb.fixedHeight = StrCache1 * fixedFactor;
-            GUI.skin.verticalScrollbar.fixedWidth = StrCache2 * fixedFactor;
-            GUI.skin.verticalScrollbarThumb.fixedWidth = StrCache3 * fixedFactor;
+            GUI.skin.horizontalScrollbar.fixedHeight = hBarHeight * fixedFactor;
+            GUI.skin.horizontalScrollbarThumb.fixedHeight = hThumbHeight * fixedFactor;
+            GUI.skin.verticalScrollbar.fixedWidth = vBarWidth * fixedFactor;
+            GUI.skin.verticalScrollbarThumb.fixedWidth = vThumbWidth * fixedFactor;
 
             ScrollPosition = GUILayout.BeginScrollView(ScrollPosition, GUILayout.Width(Screen.width), GUILayout.Height(Screen.height / 2));
             GUILayout.TextField(StrBuilder.ToString());
             GUILayout.EndScrollView();
 
-            GUI.skin.horizontalScrollbar.fixedHeight = StrCache0;
-            GUI.skin.horizontalScrollbarThumb.fixedHeight = StrCache1;
-            GUI.skin.verticalScrollbar.fixedWidth = StrCache2;
-            GUI.skin.verticalScrollbarThumb.fixedWidth = StrCache3;
+            GUI.skin.horizontalScrollbar.fixedHeight = hBarHeight;
+            GUI.skin.horizontalScrollbarThumb.fixedHeight = hThumbHeight;
+            GUI.skin.verticalScrollbar.fixedWidth = vBarWidth;
+            GUI.skin.verticalScrollbarThumb.fixedWidth = vThumbWidth;
 
             GUILayout.BeginHorizontal();
             if (GUILayout.Button("Clear", GUILayout.Height(50)))
