@@ -69,13 +69,13 @@ namespace ETModel
 
 			//prepare the level proto data
 			AllGroupProto.Clear();
-			Transform all_groups = GameRoot.Find ("AllGroups").transform;
+			Transform all_groups = GameRoot.Find ("AllGroups");
 			Util.Unity.TransformHelper.TraverseTransform (all_groups, (node) => {
 				AllGroupProto.Add(node.gameObject);
 			});
 
-			ControlLine = GameRoot.Find("ControlLine").transform;
-			LevelStartPoint = GameRoot.Find("LevelStartPoint").transform;
+			ControlLine = GameRoot.Find("ControlLine");
+			LevelStartPoint = GameRoot.Find("LevelStartPoint");
 		}
 
 		public void Destroy()
@@ -97,7 +97,7 @@ namespace ETModel
 			// 3 groups, level 12 needs 25, and level 21 needs 3 again.
 			TotalNums = (SelectLevel % TotalLevel) * 2 + BaseNums;
 			CurrentNums = 0;
-			Log.Debug (string.Format (string.Format ("SelectLevel: {0}, CurrentNums: {1}, TotalNums: {2}", SelectLevel, CurrentNums, TotalNums)));
+			Log.Debug (string.Format ("SelectLevel: {0}, CurrentNums: {1}, TotalNums: {2}", SelectLevel, CurrentNums, TotalNums));
 		}
 
 		private void Build(GameObject target)
@@ -119,7 +119,7 @@ namespace ETModel
 				//动态更新零界点的位置
 				RaycastHit2D hit = Physics2D.Raycast(new Vector2(0, Int16.MinValue), Vector2.up);
 
-				Vector3 p = GameRoot.transform.InverseTransformPoint(hit.point);
+				Vector3 p = GameRoot.InverseTransformPoint(hit.point);
 				ControlLine.localPosition = new Vector3(0f, p.y, 0f) + LevelStartPoint.localPosition;
 
 				Util.Unity.GameObjectHelper.Active(ControlLine.gameObject);
@@ -158,7 +158,7 @@ namespace ETModel
 							}
 						}
 							
-						Log.Debug(string.Format(string.Format("CurrentNums: {0}, TotalNums: {1}, num: {2}", CurrentNums, TotalNums, num)));
+						Log.Debug(string.Format("CurrentNums: {0}, TotalNums: {1}, num: {2}", CurrentNums, TotalNums, num));
 					}
 					else
 					{

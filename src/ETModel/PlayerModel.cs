@@ -68,14 +68,12 @@ namespace ETModel
 
         public static string Serialize(PlayerModel model)
         {
-            string str = JsonUtility.ToJson(model);
-            return str;
+            return JsonUtility.ToJson(model);
         }
 
         public static PlayerModel Deserialize(string str)
         {
-            PlayerModel model = (PlayerModel)JsonUtility.FromJson(str, typeof(PlayerModel));
-            return model;
+            return (PlayerModel)JsonUtility.FromJson(str, typeof(PlayerModel));
         }
     }
 
