@@ -66,9 +66,7 @@ namespace ETModel
 			Vector2 pos2d = new Vector2(pos.x, pos.y);
 			// Only colliders on the ControlLine layer within 1 unit below the player count as a
 			// hit.
-			Transform target = Physics2D.Raycast(pos2d, Vector2.down, 1f, LayerMaskHelper.NameToLayer("ControlLine")).transform;
-
-			return target;
+			return Physics2D.Raycast(pos2d, Vector2.down, 1f, LayerMaskHelper.NameToLayer("ControlLine")).transform;
 		}
 
 		public bool CheckIfFinish()
